@@ -2,6 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using Xunit;
 
+// The lost-session theories take the call's name only so that each case is named in the results.
+#pragma warning disable xUnit1026
+
 namespace KNmSalriBD.Tests
 {
     /// <summary>
