@@ -337,13 +337,13 @@ namespace KNmSalriBD
             {
                 p_data_out = 0;
                 p_txtError = em.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException em)
             {
                 p_data_out = 0;
                 p_txtError = em.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -109,14 +109,14 @@ namespace KNmSalriBD.Tests
         }
 
         [Fact]
-        public void LostSessionGivesProgramLoginTheTimeoutText()
+        public void LostSessionFailsProgramLoginWithTheTimeoutText()
         {
             using (KNmSalri salri = server.Login("maria"))
             {
                 server.Restart();
                 Object dataOut;
                 String error;
-                Assert.Equal(0, salri.ProgramLogin(new Object[] { "maria" }, out dataOut, out error));
+                Assert.Equal(1, salri.ProgramLogin(new Object[] { "maria" }, out dataOut, out error));
                 Assert.Equal(0, dataOut);
                 Assert.Equal("The operation has timed out.", error);
             }
