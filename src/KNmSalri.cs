@@ -54,6 +54,10 @@ namespace KNmSalriBD
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<ISalriWcfService>(valueA, valueB).Channel;
         }
 
