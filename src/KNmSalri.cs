@@ -87,7 +87,7 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -97,7 +97,7 @@ namespace KNmSalriBD
                 }
                 return value;
             }
-            catch (TimeoutException em)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -148,14 +148,14 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object value = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
                 Params = "";
                 return value;
             }
-            catch (TimeoutException em)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object value = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
@@ -191,7 +191,7 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, Pipa);
@@ -216,7 +216,7 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -241,7 +241,7 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -267,7 +267,7 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -548,7 +548,7 @@ namespace KNmSalriBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException em)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object[] iPDatain2;
@@ -560,7 +560,7 @@ namespace KNmSalriBD
                 pDataOUT = iPDataOut2;
                 return rpta2;
             }
-            catch (TimeoutException em)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object[] iPDatain2;
