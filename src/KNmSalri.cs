@@ -323,12 +323,10 @@ namespace KNmSalriBD
             try
             {
                 this.g_data_in = p_data_in;
-                object[] pDataIn;
                 Int32 rpta;
-                pDataIn = (object[])p_data_in;
                 object[] PDataOut;
 
-                rpta = com.ProgramLogin(pDataIn, out PDataOut, out p_txtError);
+                rpta = com.ProgramLogin((object[])p_data_in, out PDataOut, out p_txtError);
                 p_data_out = PDataOut;
 
                 return rpta;
@@ -449,10 +447,8 @@ namespace KNmSalriBD
         {
             try
             {
-                object[] iPDatain;
-                iPDatain = (object[])pArrPrograma;
                 object[] iPDataOut;
-                com.BuscarPathProgramaArreglo(iPDatain, pStParams, pStTipUsua, pStCodUsua, out iPDataOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out iPDataOut);
                 pDataOUT = iPDataOut;
             }
             catch (FaultException ex)
@@ -477,11 +473,7 @@ namespace KNmSalriBD
         {
             try
             {
-                object[] iPDatain;
-                iPDatain = (object[])pDataIN;
-                Int32 rpta;
-                rpta = com.GenerarRMT(iPDatain);
-                return rpta;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -505,9 +497,7 @@ namespace KNmSalriBD
         {
             try
             {
-                object[] iPDatain;
-                iPDatain = (object[])pDataIN;
-                com.AsignaEmpresa(iPDatain);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -551,26 +541,18 @@ namespace KNmSalriBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] iPDatain2;
-                object[] iPDataOut2;
-                Int32 rpta2;
-
-                iPDatain2 = (object[])pDataIN;
-                rpta2 = com.EjecutarSQL(iPDatain2, out iPDataOut2, out pStError);
-                pDataOUT = iPDataOut2;
-                return rpta2;
+                iPDatain = (object[])pDataIN;
+                rpta = com.EjecutarSQL(iPDatain, out iPDataOut, out pStError);
+                pDataOUT = iPDataOut;
+                return rpta;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] iPDatain2;
-                object[] iPDataOut2;
-                Int32 rpta2;
-
-                iPDatain2 = (object[])pDataIN;
-                rpta2 = com.EjecutarSQL(iPDatain2, out iPDataOut2, out pStError);
-                pDataOUT = iPDataOut2;
-                return rpta2;
+                iPDatain = (object[])pDataIN;
+                rpta = com.EjecutarSQL(iPDatain, out iPDataOut, out pStError);
+                pDataOUT = iPDataOut;
+                return rpta;
             }
             catch (Exception ex)
             {
