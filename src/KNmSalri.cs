@@ -23,7 +23,7 @@ namespace KNmSalriBD
         /// <summary>
         /// Text appended to the exception type name when a COM error reports a lost session.
         /// </summary>
-        String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        String LostSessionMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// Last login payload, replayed by InicializaServer when it logs in again.
         /// </summary>
@@ -198,7 +198,7 @@ namespace KNmSalriBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + this.Message);
+                throw new COMException(ex.GetType().FullName + this.LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -223,7 +223,7 @@ namespace KNmSalriBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + this.Message);
+                throw new COMException(ex.GetType().FullName + this.LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -248,7 +248,7 @@ namespace KNmSalriBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + this.Message);
+                throw new COMException(ex.GetType().FullName + this.LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -274,7 +274,7 @@ namespace KNmSalriBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + this.Message);
+                throw new COMException(ex.GetType().FullName + this.LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -302,7 +302,7 @@ namespace KNmSalriBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + this.Message);
+                throw new COMException(ex.GetType().FullName + this.LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -383,11 +383,11 @@ namespace KNmSalriBD
             }
             catch (CommunicationException em)
             {
-                throw new COMException(em.GetType().FullName + Message);
+                throw new COMException(em.GetType().FullName + LostSessionMessage);
             }
             catch (TimeoutException em)
             {
-                throw new COMException(em.GetType().FullName + Message);
+                throw new COMException(em.GetType().FullName + LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -407,11 +407,11 @@ namespace KNmSalriBD
             }
             catch (CommunicationException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (TimeoutException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -431,11 +431,11 @@ namespace KNmSalriBD
             }
             catch (CommunicationException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (TimeoutException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -457,11 +457,11 @@ namespace KNmSalriBD
             }
             catch (CommunicationException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (TimeoutException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -481,11 +481,11 @@ namespace KNmSalriBD
             }
             catch (CommunicationException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (TimeoutException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (Exception ex)
             {
@@ -505,11 +505,11 @@ namespace KNmSalriBD
             }
             catch (CommunicationException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (TimeoutException em)
             {
-                throw new COMException(em.GetType().FullName + "  " + Message);
+                throw new COMException(em.GetType().FullName + "  " + LostSessionMessage);
             }
             catch (Exception ex)
             {
