@@ -174,18 +174,18 @@ namespace KNmSalriBD
         /// </summary>
         public object AS_DataRequest(String ProviderName, Object Data)
         {
-            object[] Pipa;
+            object[] DataArray;
             if (!(Data is DBNull))
             {
-                Pipa = (object[])Data;
+                DataArray = (object[])Data;
             }
             else
             {
-                Pipa = new object[] { "" };
+                DataArray = new object[] { "" };
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, Pipa);
+                return com.AS_DataRequest(ProviderName, DataArray);
             }
             catch (FaultException ex)
             {
@@ -194,7 +194,7 @@ namespace KNmSalriBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, Pipa);
+                return com.AS_DataRequest(ProviderName, DataArray);
             }
             catch (TimeoutException ex)
             {
