@@ -30,8 +30,8 @@ namespace KNmSalriBD
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        String g_valueA;
-        String g_valueB;
+        String g_address;
+        String g_serviceName;
         public KNmSalri()
         {
         }
@@ -40,7 +40,7 @@ namespace KNmSalriBD
         {
             // Reopens the channel with the last endpoint values, so Set_Appserver must have run
             // once before any reconnect; otherwise both values are null.
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_address, this.g_serviceName);
             // Replays the login payload cached by the last ProgramLogin call. A result of 1 is
             // treated as failure and its error text is raised to the COM caller. If no login ever
             // ran, g_data_in is null and is passed as a null array.
@@ -52,8 +52,8 @@ namespace KNmSalriBD
 
         public void Set_Appserver(String valueA, String valueB)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_address = valueA;
+            this.g_serviceName = valueB;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
