@@ -8,14 +8,14 @@ using Xunit;
 namespace KNmSalriBD.Tests
 {
     /// <summary>
-    /// The rules KNmSalri's calls rest on: faults, the arrays it builds, and lost sessions.
+    /// How KNmSalri handles its calls: faults, the arrays it builds, and lost sessions.
     /// </summary>
     [Collection("AppServer")]
-    public class RuleTests
+    public class HandlingTests
     {
         private AppServerFixture server;
 
-        public RuleTests(AppServerFixture server)
+        public HandlingTests(AppServerFixture server)
         {
             this.server = server;
         }

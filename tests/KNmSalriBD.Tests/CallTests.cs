@@ -6,14 +6,14 @@ using Xunit;
 namespace KNmSalriBD.Tests
 {
     /// <summary>
-    /// One short test a job of KNmSalri, against the stand-in's service.
+    /// One short test for each call of KNmSalri, against the stand-in's service.
     /// </summary>
     [Collection("AppServer")]
-    public class JobTests
+    public class CallTests
     {
         private AppServerFixture server;
 
-        public JobTests(AppServerFixture server)
+        public CallTests(AppServerFixture server)
         {
             this.server = server;
         }
